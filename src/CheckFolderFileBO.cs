@@ -73,9 +73,9 @@ namespace AppReleaseCheckTool.BL
             this.DisplayFilter = displayFilter;
             List<FolderInfoModel> info = new List<FolderInfoModel>();
             FolderInfoModel rootFolder = null;
-            // CheckRootDir must already be set, and GetFolderFileMessage must be non-null, because
-            // the child walks increment its counters. Counters are never reset here, so repeated
-            // searches keep adding to the same totals.
+            // CheckRootDir must already be set. Each search starts its statistics afresh, and the
+            // child walks increment its counters.
+            this.GetFolderFileMessage = new FolderFileMessage();
             DirectoryInfo rootInfo = new DirectoryInfo(this.CurrSetCheckConfigModel.CheckRootDir);
             if (rootInfo.Exists) {
                 rootFolder = new FolderInfoModel();
@@ -86,10 +86,10 @@ namespace AppReleaseCheckTool.BL
                 rootFolder.ChildFolder = this.GetFilterDirectoryInfo(rootInfo, rootFolder);
                 rootFolder.CreateTime = rootInfo.CreationTime;
                 rootFolder.IsFilter = false;
+                info.Add(rootFolder);
             }
-            // If the root directory does not exist, the list still gets one entry, and that entry
-            // is null. The root itself is never counted in DirCount.
-            info.Add(rootFolder);
+            // If the root directory does not exist, the list stays empty. The root itself is never
+            // counted in DirCount.
             return info;
         }
         /// <summary>
@@ -263,9 +263,9 @@ namespace AppReleaseCheckTool.BL
                 this.GetFileXml(dirElement, model[0]);
                 this.GetFolderXml(dirElement, model[0]);
                 autoUpElement.Add(dirElement);
-                // The path is OutputDir and OutputFile joined with a backslash. An existing file
+                // The path is OutputDir and OutputFile joined by Path.Combine. An existing file
                 // at that path is replaced.
-                autoUpElement.Save(this.CurrSetCheckConfigModel.OutputDir + @"\" + this.CurrSetCheckConfigModel.OutputFile);
+                autoUpElement.Save(Path.Combine(this.CurrSetCheckConfigModel.OutputDir, this.CurrSetCheckConfigModel.OutputFile));
             }
 
         }
