@@ -112,10 +112,9 @@ namespace AppReleaseCheckTool.BL
                     subFolder.CreateTime = dirsIn.CreationTime;
                     subFolder.IsFilter = false;
                     if (!string.IsNullOrEmpty(this.CurrSetCheckConfigModel.FilterDir)) {
-                        // This tests whether the folder name occurs anywhere inside the FilterDir
-                        // text, ignoring case, not whether it equals a listed entry. For example,
-                        // with FilterDir "logs;bin", a folder named "log" is also marked.
-                        if (this.CurrSetCheckConfigModel.FilterDir.ToLower().IndexOf(dirsIn.Name.ToLower()) >= 0) {
+                        // The folder is marked when its name equals a listed entry, ignoring case.
+                        // For example, with FilterDir "logs;bin", a folder named "log" is not marked.
+                        if (Array.IndexOf(this.CurrSetCheckConfigModel.FilterDir.ToLower().Split(';'), dirsIn.Name.ToLower()) >= 0) {
                             subFolder.IsFilter = true;
                         }
                     }
@@ -159,7 +158,7 @@ namespace AppReleaseCheckTool.BL
                 fileInfo.RelativePath = fileInfo.FilePath.Replace(this.CurrSetCheckConfigModel.CheckRootDir.Substring(0, this.CurrSetCheckConfigModel.CheckRootDir.Length), "");
                 fileInfo.FileExt = fileInTmp.Extension;
                 fileInfo.FileName = fileInTmp.Name;
-                fileInfo.CreateTime = fileInTmp.LastAccessTime;
+                fileInfo.CreateTime = fileInTmp.CreationTime;
                 fileInfo.IsFilter = false;
                 fileInfo.ParentFolder = parentFolder;
                 fileInfo.ModifyTime = fileInTmp.LastWriteTime;

@@ -61,13 +61,17 @@ namespace AppReleaseCheckTool.Tests
         /// </summary>
         [Fact]
         public void SearchFileAll_KeepsAndMarksFilteredItems_CountingAfreshEachTime() {
+            Directory.CreateDirectory(Path.Combine(this._rootDir, "log"));
+            string aDll = Path.Combine(this._rootDir, "a.dll");
+            File.SetLastAccessTime(aDll, new DateTime(2001, 1, 1));
             CheckFolderFileBO checkBO = this.NewCheck(this._rootDir);
             checkBO.SearchFileAll();
             List<FolderInfoModel> folders = checkBO.SearchFileAll();
 
             FolderInfoModel root = Assert.Single(folders);
             Assert.Equal("a.dll,a.pdb*,app.vshost.exe*", Names(root.FileList));
-            Assert.Equal("bin,logs*", string.Join(",", root.ChildFolder.OrderBy(f => f.FolderName).Select(f => f.FolderName + (f.IsFilter ? "*" : ""))));
+            Assert.Equal(File.GetCreationTime(aDll), root.FileList.Single(f => f.FileName == "a.dll").CreateTime);
+            Assert.Equal("bin,log,logs*", string.Join(",", root.ChildFolder.OrderBy(f => f.FolderName).Select(f => f.FolderName + (f.IsFilter ? "*" : ""))));
             FolderInfoModel logs = root.ChildFolder.Single(f => f.FolderName == "logs");
             Assert.Equal("x.log", Names(logs.FileList));
             FolderInfoModel sub = Assert.Single(root.ChildFolder.Single(f => f.FolderName == "bin").ChildFolder);
@@ -75,7 +79,7 @@ namespace AppReleaseCheckTool.Tests
             string subPath = Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "sub";
             Assert.Equal(subPath, sub.FolderPath);
             Assert.Equal(subPath, Assert.Single(sub.FileList).RelativePath);
-            Assert.Equal(3, checkBO.GetFolderFileMessage.DirCount);
+            Assert.Equal(4, checkBO.GetFolderFileMessage.DirCount);
             Assert.Equal(6, checkBO.GetFolderFileMessage.FileCount);
         }
 
