@@ -155,7 +155,7 @@ namespace AppReleaseCheckTool.BL
                 fileInfo.FilePath = fileInTmp.DirectoryName;
                 // Like FolderPath, this strips the root text from the file's directory. Files
                 // directly in the root get an empty RelativePath.
-                fileInfo.RelativePath = fileInfo.FilePath.Replace(this.CurrSetCheckConfigModel.CheckRootDir.Substring(0, this.CurrSetCheckConfigModel.CheckRootDir.Length), "");
+                fileInfo.RelativePath = fileInfo.FilePath.Replace(this.CurrSetCheckConfigModel.CheckRootDir, "");
                 fileInfo.FileExt = fileInTmp.Extension;
                 fileInfo.FileName = fileInTmp.Name;
                 fileInfo.CreateTime = fileInTmp.CreationTime;
