@@ -99,7 +99,7 @@ namespace AppReleaseCheckTool.BL
         /// <returns></returns>
         public List<FolderInfoModel> GetFilterDirectoryInfo(DirectoryInfo currDir, FolderInfoModel parentFolder) {
             FolderInfoModel subFolder = null;
-            List<FolderInfoModel> subFiles = new List<FolderInfoModel>();
+            List<FolderInfoModel> subFolders = new List<FolderInfoModel>();
             if (currDir.Exists) {
                 IEnumerable<DirectoryInfo> subDirs = currDir.GetDirectories();
                 foreach (DirectoryInfo dirsIn in subDirs) {
@@ -124,7 +124,7 @@ namespace AppReleaseCheckTool.BL
                     if (DisplayFilter) {
                         subFolder.FileList = this.GetFilterFileInfo(dirsIn, subFolder);
                         subFolder.ChildFolder = this.GetFilterDirectoryInfo(dirsIn, subFolder);
-                        subFiles.Add(subFolder);
+                        subFolders.Add(subFolder);
                         // Counted only after the recursive call, so DirCount covers every returned
                         // folder at every depth.
                         this.GetFolderFileMessage.DirCount++;
@@ -133,13 +133,13 @@ namespace AppReleaseCheckTool.BL
                         if (!subFolder.IsFilter) {
                             subFolder.FileList = this.GetFilterFileInfo(dirsIn, subFolder);
                             subFolder.ChildFolder = this.GetFilterDirectoryInfo(dirsIn, subFolder);
-                            subFiles.Add(subFolder);
+                            subFolders.Add(subFolder);
                             this.GetFolderFileMessage.DirCount++;
                         }
                     }
                 }
             }
-            return subFiles;
+            return subFolders;
         }
         /// <summary>
         /// 获取过滤后文件配置信息
