@@ -201,8 +201,8 @@ namespace AppReleaseCheckTool.BL
         private bool IsMatchString(string filterStr, string str) {
             // Empty entries are dropped, so "a;;b;" checks only "a" and "b". A filter string made
             // only of semicolons never matches.
-            string[] temRs = filterStr.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string s in temRs) {
+            string[] filterItems = filterStr.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string s in filterItems) {
                 // This is a substring test, so an entry can match anywhere in the name, not only
                 // at the end.
                 if (str.IndexOf(s, StringComparison.CurrentCultureIgnoreCase) >= 0) {
